@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using CanalDeNoticiasMSDNv2.ViewModels;
+using CanalDeNoticiasMSDNv3;
 
 namespace CanalDeNoticiasMSDNv2
 {

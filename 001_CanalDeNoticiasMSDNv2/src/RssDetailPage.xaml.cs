@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Navigation;
 using CanalDeNoticiasMSDNv2.ViewModels;
+using CanalDeNoticiasMSDNv3;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;
 

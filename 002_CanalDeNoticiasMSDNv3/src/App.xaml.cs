@@ -3,13 +3,10 @@ using System.Diagnostics;
 using System.Resources;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using CanalDeNoticiasMSDNv3.Resources;
-using CanalDeNoticiasMSDNv3.ViewModels;
+using CanalDeNoticiasMSDNv4.ViewModels;
 
 namespace CanalDeNoticiasMSDNv3
 {

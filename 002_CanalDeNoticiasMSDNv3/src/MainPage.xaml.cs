@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using CanalDeNoticiasMSDNv3.ViewModels;
+using CanalDeNoticiasMSDNv2.ViewModels;
 
 namespace CanalDeNoticiasMSDNv3
 {

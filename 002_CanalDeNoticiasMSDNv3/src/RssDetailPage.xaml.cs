@@ -2,9 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using CanalDeNoticiasMSDNv3.Resources;
 using Microsoft.Phone.Controls;
-using CanalDeNoticiasMSDNv3.ViewModels;
+using CanalDeNoticiasMSDNv2.ViewModels;
 using Microsoft.Phone.Tasks;
 using Microsoft.Phone.Shell;
 

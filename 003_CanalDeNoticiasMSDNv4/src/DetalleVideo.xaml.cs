@@ -4,6 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Navigation;
+using CanalDeNoticiasMSDNv2.ViewModels;
+using CanalDeNoticiasMSDNv3;
 using CanalDeNoticiasMSDNv4.ViewModels;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;

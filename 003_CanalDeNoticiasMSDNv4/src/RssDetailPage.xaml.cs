@@ -2,6 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
+using CanalDeNoticiasMSDNv2.ViewModels;
+using CanalDeNoticiasMSDNv3;
 using CanalDeNoticiasMSDNv4.ViewModels;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;

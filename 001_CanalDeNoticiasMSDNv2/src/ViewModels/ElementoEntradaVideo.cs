@@ -17,31 +17,31 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
 		/// Gets the title.
 		/// </summary>
 		/// <value>The title.</value>
-		public string Title { get; private set; }
+		public string Title { get; set; }
 
 		/// <summary>
 		/// Gets the video.
 		/// </summary>
 		/// <value>The video.</value>
-		public string Video { get; private set; }
+		public string Video { get; set; }
 
 		/// <summary>
 		/// Gets the description.
 		/// </summary>
 		/// <value>The description.</value>
-		public string Description { get; private set; }
+		public string Description { get; set; }
 
 		/// <summary>
 		/// Gets the thumbnail.
 		/// </summary>
 		/// <value>The thumbnail.</value>
-		public string Thumbnail { get; private set; }
+		public string Thumbnail { get; set; }
 
 		/// <summary>
 		/// Gets the link.
 		/// </summary>
 		/// <value>The link.</value>
-		public string Link { get; private set; }
+		public string Link { get; set; }
 
 		/// <summary>
 		/// Gets the elements.

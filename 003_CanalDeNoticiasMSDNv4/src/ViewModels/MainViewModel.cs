@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Xml.Serialization;
+using CanalDeNoticiasMSDNv2.ViewModels;
 using Microsoft.Phone.Shell;
 
 namespace CanalDeNoticiasMSDNv4.ViewModels
