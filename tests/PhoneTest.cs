@@ -46,7 +46,7 @@ public abstract class PhoneTest : IDisposable
     /// </summary>
     protected static void Restart()
     {
-        Deployment().DoEvents(0);
+        System.Windows.Deployment.Current.Dispatcher.DoEvents(0);
         App.ViewModel.Videos.Clear();
         App.ViewModel.Noticias.Clear();
         App.ViewModel.Articulos.Clear();
@@ -80,8 +80,6 @@ public abstract class PhoneTest : IDisposable
     }
 
     protected static string Title(int index) => App.ViewModel.Videos[index].Title;
-
-    protected static System.Windows.Threading.Dispatcher Deployment() => System.Windows.Deployment.Current.Dispatcher;
 
     private static void UseFeeds(int port)
     {
