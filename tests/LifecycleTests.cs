@@ -22,7 +22,7 @@ public class LifecycleTests : PhoneTest
         Host.Start();
 
         Assert.Equal(lists, Saved());
-        Assert.Contains("  3. " + Title(2), Host.Screen());
+        Assert.Contains("  3. " + App.ViewModel.Videos[2].Title, Host.Screen());
     }
 
     [Fact]
@@ -62,7 +62,7 @@ public class LifecycleTests : PhoneTest
         App.ViewModel.LastRefresh = DateTime.Now.AddHours(-3);
         PhoneApplicationService.Current.Activate();
         Assert.False(App.ViewModel.IsLoading);
-        Assert.Equal("guardado", Title(0));
+        Assert.Equal("guardado", App.ViewModel.Videos[0].Title);
 
         PhoneApplicationService.Current.State.Clear();
         App.ViewModel.Videos.Clear();

@@ -79,8 +79,6 @@ public abstract class PhoneTest : IDisposable
         UseFeeds(port);
     }
 
-    protected static string Title(int index) => App.ViewModel.Videos[index].Title;
-
     private static void UseFeeds(int port)
     {
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);

@@ -45,11 +45,6 @@ namespace System.Windows.Navigation
         {
             return frame.Navigate(source);
         }
-
-        public void GoBack()
-        {
-            frame.GoBack();
-        }
     }
 }
 
