@@ -66,7 +66,7 @@ public class DetailPageTests : PhoneTest
         Host.Touch("button 1");
         Host.Touch("button 2");
 
-        Assert.Contains("EmailComposeTask: MSDN Video: " + article.Title + "\n" + article.Link + "\n\n" + article.Description + "\n", Shown.ToString());
+        Assert.Contains("EmailComposeTask: MSDN: " + article.Title + "\n" + article.Link + "\n\n" + article.Description + "\n", Shown.ToString());
         Assert.Contains("WebBrowserTask: " + article.Link + "\n", Shown.ToString());
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Controls;
 using CanalDeNoticiasMSDNv2.ViewModels;
@@ -8,6 +9,7 @@ using Xunit;
 public class MainPageTests : PhoneTest
 {
     private const string VideoFeed = "channel9.msdn.com/Blogs/channel9spain/RSS";
+    private const string NoticiasFeed = "www.microsoft.com/spain/msdn/rss/noticias.xml";
 
     [Fact]
     public void LaunchDownloadsTheThreeFeedsInFeedOrder()
@@ -44,6 +46,18 @@ public class MainPageTests : PhoneTest
         ServeOnly(VideoFeed);
         App.ViewModel.LoadData();
         Host.Wait();
+
+        Assert.False(App.ViewModel.IsLoading);
+        Assert.Equal(noticias, App.ViewModel.Noticias);
+        Assert.Equal(3, App.ViewModel.Videos.Count);
+
+        // A feed that is not RSS fails the same way.
+        string folder = ServeOnly(VideoFeed, NoticiasFeed);
+        File.WriteAllText(Path.Combine(folder, VideoFeed), "not a feed");
+        File.WriteAllText(Path.Combine(folder, NoticiasFeed), "not a feed");
+        App.ViewModel.LoadData();
+        for (int i = 0; i < 50 && App.ViewModel.IsLoading; i++)
+            System.Windows.Deployment.Current.Dispatcher.DoEvents(100);
 
         Assert.False(App.ViewModel.IsLoading);
         Assert.Equal(noticias, App.ViewModel.Noticias);

@@ -54,9 +54,10 @@ public abstract class PhoneTest : IDisposable
     }
 
     /// <summary>
-    /// Serves only the sample feeds whose paths are given (none: every feed 404).
+    /// Serves only the sample feeds whose paths are given (none: every feed 404), from the folder
+    /// that it returns.
     /// </summary>
-    protected static void ServeOnly(params string[] feeds)
+    protected static string ServeOnly(params string[] feeds)
     {
         string folder = Directory.CreateTempSubdirectory().FullName;
         foreach (string feed in feeds)
@@ -65,6 +66,7 @@ public abstract class PhoneTest : IDisposable
             File.Copy(Path.Combine(Feeds, feed), Path.Combine(folder, feed));
         }
         UseFeeds(FeedServer.Start(0, folder));
+        return folder;
     }
 
     /// <summary>

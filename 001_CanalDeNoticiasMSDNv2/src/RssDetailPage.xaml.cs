@@ -58,7 +58,7 @@ namespace CanalDeNoticiasMSDNv2
                 // The body holds the link, a blank line, then the description.
                 var bookmark = new EmailComposeTask
                 {
-                    Subject = "MSDN Video: " + elementoEntrada.Title,
+                    Subject = "MSDN: " + elementoEntrada.Title,
                     Body = elementoEntrada.Link + "\n\n" + elementoEntrada.Description
                                    
                 };

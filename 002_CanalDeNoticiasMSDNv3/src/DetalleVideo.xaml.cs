@@ -18,7 +18,7 @@ namespace CanalDeNoticiasMSDNv3
         }
         /// <summary>
         /// If videos are already loaded, bind at once. Otherwise wait for the collection to fill
-        /// and bind on its first non-empty change.
+        /// and bind on its first change that holds the item.
         /// </summary>
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
@@ -30,10 +30,16 @@ namespace CanalDeNoticiasMSDNv3
 
             if (App.ViewModel != null)
             {
-                // The handler removes itself after the first binding, so it runs at most once per
-                // subscription.
+                // The handler removes itself after the first binding, or when the page is left, so
+                // it runs at most once per subscription.
                 App.ViewModel.Videos.CollectionChanged += Videos_CollectionChanged;
             }
+        }
+
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            base.OnNavigatedFrom(e);
+            App.ViewModel.Videos.CollectionChanged -= Videos_CollectionChanged;
         }
 
         private void refreshSource(){
@@ -46,9 +52,11 @@ namespace CanalDeNoticiasMSDNv3
 
         void Videos_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (App.ViewModel != null && App.ViewModel.Videos != null && App.ViewModel.Videos.Count > 0)
+            if (App.ViewModel != null && App.ViewModel.Videos != null && App.ViewModel.Videos.Count > int.Parse(NavigationContext.QueryString["id"]))
             {
                 refreshSource();
+                // The browser has loaded with no item: show this one.
+                wb1_Loaded(webBrowser, null);
                 // Detach so later changes to Videos do not rebind the page.
                 App.ViewModel.Videos.CollectionChanged -= Videos_CollectionChanged;
                 return;

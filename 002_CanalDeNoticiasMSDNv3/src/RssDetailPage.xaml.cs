@@ -54,7 +54,7 @@ namespace CanalDeNoticiasMSDNv3
             {
                 var emailComposer = new EmailComposeTask
                 {
-                    Subject = "MSDN Video: " + article.Title,
+                    Subject = "MSDN: " + article.Title,
                     Body = article.Link + "\n\n" + article.Description
                 };
 

@@ -33,6 +33,12 @@ namespace CanalDeNoticiasMSDNv4
             }
         }
 
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            base.OnNavigatedFrom(e);
+            App.ViewModel.Videos.CollectionChanged -= Videos_CollectionChanged;
+        }
+
         private void refreshSource()
         {
             var id = int.Parse(NavigationContext.QueryString["id"]);
@@ -41,9 +47,10 @@ namespace CanalDeNoticiasMSDNv4
 
         void Videos_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (App.ViewModel != null && App.ViewModel.Videos != null && App.ViewModel.Videos.Count > 0)
+            if (App.ViewModel != null && App.ViewModel.Videos != null && App.ViewModel.Videos.Count > int.Parse(NavigationContext.QueryString["id"]))
             {
                 refreshSource();
+                wb1_Loaded(webBrowser, null);
                 App.ViewModel.Videos.CollectionChanged -= Videos_CollectionChanged;
             }
         }

@@ -44,7 +44,7 @@ namespace CanalDeNoticiasMSDNv4
             var video = DataContext as ElementoEntradaRss;
             if (video != null)
             {
-                new EmailComposeTask { Subject = "MSDN Video: " + video.Title, Body = video.Link + "\n\n" + video.Description }.Show();
+                new EmailComposeTask { Subject = "MSDN: " + video.Title, Body = video.Link + "\n\n" + video.Description }.Show();
             }
         }
 

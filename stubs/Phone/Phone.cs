@@ -62,9 +62,18 @@ namespace Microsoft.Phone.Controls
         {
         }
 
+        protected virtual void OnNavigatedFrom(NavigationEventArgs e)
+        {
+        }
+
         internal void NavigatedTo(NavigationEventArgs e)
         {
             OnNavigatedTo(e);
+        }
+
+        internal void NavigatedFrom(Uri to)
+        {
+            OnNavigatedFrom(new NavigationEventArgs(to));
         }
     }
 
@@ -95,6 +104,8 @@ namespace Microsoft.Phone.Controls
             page.NavigationService = new NavigationService(this);
             foreach (string[] pair in parts.Skip(1).SelectMany(query => query.Split('&')).Select(pair => pair.Split('=')))
                 page.NavigationContext.QueryString[pair[0]] = Uri.UnescapeDataString(pair[1]);
+            if (pages.Count > 0)
+                pages.Peek().Key.NavigatedFrom(source);
             pages.Push(new KeyValuePair<PhoneApplicationPage, Uri>(page, source));
             Show();
             return true;
@@ -105,7 +116,7 @@ namespace Microsoft.Phone.Controls
         /// </summary>
         public void GoBack()
         {
-            pages.Pop();
+            pages.Pop().Key.NavigatedFrom(pages.Peek().Value);
             Show();
         }
 

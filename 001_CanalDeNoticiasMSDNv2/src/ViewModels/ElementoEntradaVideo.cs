@@ -51,7 +51,7 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
 		public static List<ElementoEntradaVideo> GetElements(string response)
 		{
 			List<ElementoEntradaVideo> videosArray = new List<ElementoEntradaVideo>();
-			// Malformed XML throws here and is not caught.
+			// Malformed XML throws here; the view models catch it.
 			XElement rss = XElement.Parse(response);
 
 			// Only items directly under a channel count; a feed with none yields an empty list.

@@ -88,8 +88,7 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
         public void LoadData()
         {
             // The three downloads start together and finish in no fixed order, so each list fills
-            // on its own. Items are only appended; nothing here clears the collections before
-            // loading.
+            // on its own. A list is cleared and refilled only when its feed arrives and parses.
             fillVideos(_spain);
             
             fillRss(_articulosLink, Articulos);
@@ -107,11 +106,20 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
             // thread), so the bound collection can be changed directly.
             client.DownloadStringCompleted += (x, e) =>
                                               {
-                                                  // On a failed download nothing is added and the list
+                                                  // On a failed download, or a feed that is not RSS, the list
                                                   // stays as it was; there is no retry or report.
                                                   if (e.Error == null)
                                                   {
-                                                      List<ElementoEntradaVideo> ee = ElementoEntradaVideo.GetElements(e.Result);
+                                                      List<ElementoEntradaVideo> ee;
+                                                      try
+                                                      {
+                                                          ee = ElementoEntradaVideo.GetElements(e.Result);
+                                                      }
+                                                      catch (Exception)
+                                                      {
+                                                          return;
+                                                      }
+                                                      Videos.Clear();
                                                       // ObservableCollection has no bulk add, so each item
                                                       // is added separately and raises its own change
                                                       // notification.
@@ -133,7 +141,16 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
                                               {
                                                   if (e.Error == null)
                                                   {
-                                                      List<ElementoEntradaRss> ee = ElementoEntradaRss.GetElements(e.Result);
+                                                      List<ElementoEntradaRss> ee;
+                                                      try
+                                                      {
+                                                          ee = ElementoEntradaRss.GetElements(e.Result);
+                                                      }
+                                                      catch (Exception)
+                                                      {
+                                                          return;
+                                                      }
+                                                      collection.Clear();
                                                       // Fills the collection passed in, so one method
                                                       // serves both Noticias and Articulos.
                                                       ee.ForEach(element => collection.Add(element));

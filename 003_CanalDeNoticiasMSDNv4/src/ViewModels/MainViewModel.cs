@@ -111,9 +111,11 @@ namespace CanalDeNoticiasMSDNv4.ViewModels
                                 }
                             }
                         }
-                        catch (WebException w)
+                        catch (Exception w)
                         {
-                            _lastError = w.Status;
+                            // A feed that can't be read or parsed ends its load as a failed download does.
+                            if (w is WebException)
+                                _lastError = ((WebException)w).Status;
                             System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() =>
                             {
                                 endLoad(0);
@@ -181,9 +183,10 @@ namespace CanalDeNoticiasMSDNv4.ViewModels
                             }
                         }
                     }
-                    catch (WebException w)
+                    catch (Exception w)
                     {
-                        _lastError = w.Status;
+                        if (w is WebException)
+                            _lastError = ((WebException)w).Status;
                         System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() =>
                         {
                             if (collection == Noticias)
