@@ -15,7 +15,7 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
         /// <summary>
         /// Url de el fichero RSS de Videos.
         /// </summary>
-        public const string _spain = "http://channel9.msdn.com/Blogs/channel9spain/RSS";
+        public const string _videosLink = "http://channel9.msdn.com/Blogs/channel9spain/RSS";
 
         /// <summary>
         /// Url de el fichero RSS de Noticias.
@@ -89,7 +89,7 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
         {
             // The three downloads start together and finish in no fixed order, so each list fills
             // on its own. A list is cleared and refilled only when its feed arrives and parses.
-            fillVideos(_spain);
+            fillVideos(_videosLink);
             
             fillRss(_articulosLink, Articulos);
 

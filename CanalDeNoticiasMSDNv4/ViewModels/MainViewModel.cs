@@ -13,7 +13,7 @@ namespace CanalDeNoticiasMSDNv4.ViewModels
 {
     public class MainViewModel : ViewModelBase
     {
-        public const string _spain = "http://channel9.msdn.com/Blogs/channel9spain/RSS";
+        public const string _videosLink = "http://channel9.msdn.com/Blogs/channel9spain/RSS";
         public const string _noticiasLink = "http://www.microsoft.com/spain/msdn/rss/noticias.xml";
         public const string _articulosLink = "http://www.microsoft.com/spain/msdn/rss/articulos.xml";
 
@@ -66,7 +66,7 @@ namespace CanalDeNoticiasMSDNv4.ViewModels
         public void LoadData()
         {
             startLoad();
-            fillVideos(_spain);
+            fillVideos(_videosLink);
             fillRss(_articulosLink, Articulos);
             fillRss(_noticiasLink, Noticias);
         }
