@@ -91,7 +91,7 @@ namespace CanalDeNoticiasMSDNv4.ViewModels
                                     char[] charBuffer = new char[1024];
                                     StringBuilder responseData = new StringBuilder();
                                     int readLength = 0;
-                                    while ((readLength = reader.Read(charBuffer, 0, 1024)) > 0)
+                                    while ((readLength = reader.Read(charBuffer, 0, charBuffer.Length)) > 0)
                                     {
                                         responseData.Append(charBuffer, 0, readLength);
                                     }
@@ -161,7 +161,7 @@ namespace CanalDeNoticiasMSDNv4.ViewModels
                                 char[] charBuffer = new char[1024];
                                 StringBuilder responseData = new StringBuilder();
                                 int readLength = 0;
-                                while ((readLength = reader.Read(charBuffer, 0, 1024)) > 0)
+                                while ((readLength = reader.Read(charBuffer, 0, charBuffer.Length)) > 0)
                                 {
                                     responseData.Append(charBuffer, 0, readLength);
                                 }
