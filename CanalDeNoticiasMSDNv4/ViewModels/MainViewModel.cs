@@ -19,7 +19,6 @@ namespace CanalDeNoticiasMSDNv4.ViewModels
 
         private const string keyName = "mainviewmodel";
 
-        private bool _error;
         private WebExceptionStatus _lastError;
         public DateTime? LastRefresh { get; set; }
 
