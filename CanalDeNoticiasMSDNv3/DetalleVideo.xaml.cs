@@ -120,12 +120,11 @@ namespace CanalDeNoticiasMSDNv3
         /// </summary>
         private static bool IsBackgroundBlack()
         {
-            return FetchBackGroundColor()== "#FF000000";
+            return FetchPhoneBackgroundColor()== "#FF000000";
         }
-        private static string FetchBackGroundColor()
+        private static string FetchPhoneBackgroundColor()
         {
-            string backGroundcolor = ((Color)App.Current.Resources["PhoneBackgroundColor"]).ToString();
-            return backGroundcolor;
+            return ((Color)App.Current.Resources["PhoneBackgroundColor"]).ToString();
         }
 
         private void wb1_Loaded(object sender, RoutedEventArgs e)

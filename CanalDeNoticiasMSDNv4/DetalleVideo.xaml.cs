@@ -100,13 +100,12 @@ namespace CanalDeNoticiasMSDNv4
 
         private static bool IsBackgroundBlack()
         {
-            return FetchBackGroundColor() == "#FF000000";
+            return FetchPhoneBackgroundColor() == "#FF000000";
         }
 
-        private static string FetchBackGroundColor()
+        private static string FetchPhoneBackgroundColor()
         {
-            var backgroundColor = ((Color)Application.Current.Resources["PhoneBackgroundColor"]).ToString();
-            return backgroundColor;
+            return ((Color)Application.Current.Resources["PhoneBackgroundColor"]).ToString();
         }
 
         private void wb1_Loaded(object sender, RoutedEventArgs e)
