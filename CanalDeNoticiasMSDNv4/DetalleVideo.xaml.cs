@@ -118,8 +118,8 @@ namespace CanalDeNoticiasMSDNv4
             {
                 var content = video.Description;
 
-                string viewPortVariable = "\n<meta name='viewport' content='width=device-width,height=device-height,user-scalable=no' />\n";
-                string html = string.Format("<html><head>" + viewPortVariable + "<style type=\"text/css\"> a:link {{color:" + fontColor + " }}</style></head><body style=\"margin:0px;padding:0px;background-color:" + backgroundColor + ";\" ><div id=\"pageWrapper\" style=\"width:100%; color:" + fontColor + "; background-color:" + backgroundColor + "\">{0}</div></body></html>", content);
+                string viewportMeta = "\n<meta name='viewport' content='width=device-width,height=device-height,user-scalable=no' />\n";
+                string html = string.Format("<html><head>" + viewportMeta + "<style type=\"text/css\"> a:link {{color:" + fontColor + " }}</style></head><body style=\"margin:0px;padding:0px;background-color:" + backgroundColor + ";\" ><div id=\"pageWrapper\" style=\"width:100%; color:" + fontColor + "; background-color:" + backgroundColor + "\">{0}</div></body></html>", content);
                 webBrowser.NavigateToString(html);
             }
         }
