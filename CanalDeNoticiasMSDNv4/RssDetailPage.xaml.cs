@@ -21,9 +21,9 @@ namespace CanalDeNoticiasMSDNv4
         {
             base.OnNavigatedTo(e);
             var id = int.Parse(NavigationContext.QueryString["id"]);
-            var collection = NavigationContext.QueryString["collName"];
+            var collName = NavigationContext.QueryString["collName"];
 
-            if (collection == "Noticias")
+            if (collName == "Noticias")
             {
                 if (App.ViewModel != null && App.ViewModel.Noticias != null && App.ViewModel.Noticias.Count > 0)
                 {
@@ -41,19 +41,19 @@ namespace CanalDeNoticiasMSDNv4
 
         private void ApplicationBarIconButton_Click(object sender, EventArgs e)
         {
-            var video = DataContext as ElementoEntradaRss;
-            if (video != null)
+            var elementoEntrada = DataContext as ElementoEntradaRss;
+            if (elementoEntrada != null)
             {
-                new EmailComposeTask { Subject = "MSDN: " + video.Title, Body = video.Link + "\n\n" + video.Description }.Show();
+                new EmailComposeTask { Subject = "MSDN: " + elementoEntrada.Title, Body = elementoEntrada.Link + "\n\n" + elementoEntrada.Description }.Show();
             }
         }
 
         private void ApplicationBarIconButton_Click_1(object sender, EventArgs e)
         {
-            var video = DataContext as ElementoEntradaRss;
-            if (video != null)
+            var elementoEntrada = DataContext as ElementoEntradaRss;
+            if (elementoEntrada != null)
             {
-                new WebBrowserTask { URL = video.Link }.Show();
+                new WebBrowserTask { URL = elementoEntrada.Link }.Show();
             }
         }
     }
