@@ -56,13 +56,13 @@ namespace CanalDeNoticiasMSDNv2
             if (elementoEntrada != null)
             {
                 // The body holds the link, a blank line, then the description.
-                var bookmark = new EmailComposeTask
+                var emailComposer = new EmailComposeTask
                 {
                     Subject = "MSDN: " + elementoEntrada.Title,
                     Body = elementoEntrada.Link + "\n\n" + elementoEntrada.Description
                                    
                 };
-                bookmark.Show();
+                emailComposer.Show();
             }
         }
 
