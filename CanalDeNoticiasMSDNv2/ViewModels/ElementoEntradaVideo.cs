@@ -50,7 +50,6 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
 		/// <returns></returns>
 		public static List<ElementoEntradaVideo> GetElements(string response)
 		{
-			List<ElementoEntradaVideo> videosArray = new List<ElementoEntradaVideo>();
 			// Malformed XML throws here; the view models catch it.
 			XElement rss = XElement.Parse(response);
 
@@ -59,7 +58,7 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
 			// Thumbnail is the url of the narrowest media:thumbnail in the Media RSS namespace, or
 			// null if there is none; a missing or non-numeric width throws. Video is null when
 			// there is no enclosure, but a missing title, description or link throws.
-			videosArray = elements.Select(item => new ElementoEntradaVideo()
+			return elements.Select(item => new ElementoEntradaVideo()
 			{
 				Title = item.Element("title").Value,
 				Description = item.Element("description").Value,
@@ -70,8 +69,6 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
 						.Select(thumb => thumb.Attribute("url").Value)
 						.FirstOrDefault()
 			}).ToList();
-
-			return videosArray;
 		}
 
 		/// <summary>
