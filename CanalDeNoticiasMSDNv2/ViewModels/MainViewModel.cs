@@ -110,10 +110,10 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
                                                   // stays as it was; there is no retry or report.
                                                   if (e.Error == null)
                                                   {
-                                                      List<ElementoEntradaVideo> ee;
+                                                      List<ElementoEntradaVideo> elements;
                                                       try
                                                       {
-                                                          ee = ElementoEntradaVideo.GetElements(e.Result);
+                                                          elements = ElementoEntradaVideo.GetElements(e.Result);
                                                       }
                                                       catch (Exception)
                                                       {
@@ -123,7 +123,7 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
                                                       // ObservableCollection has no bulk add, so each item
                                                       // is added separately and raises its own change
                                                       // notification.
-                                                      ee.ForEach(element => Videos.Add(element));
+                                                      elements.ForEach(element => Videos.Add(element));
                                                   }
                                               };
             client.DownloadStringAsync(new Uri(rssUrl));
@@ -141,10 +141,10 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
                                               {
                                                   if (e.Error == null)
                                                   {
-                                                      List<ElementoEntradaRss> ee;
+                                                      List<ElementoEntradaRss> elements;
                                                       try
                                                       {
-                                                          ee = ElementoEntradaRss.GetElements(e.Result);
+                                                          elements = ElementoEntradaRss.GetElements(e.Result);
                                                       }
                                                       catch (Exception)
                                                       {
@@ -153,7 +153,7 @@ namespace CanalDeNoticiasMSDNv2.ViewModels
                                                       collection.Clear();
                                                       // Fills the collection passed in, so one method
                                                       // serves both Noticias and Articulos.
-                                                      ee.ForEach(element => collection.Add(element));
+                                                      elements.ForEach(element => collection.Add(element));
                                                   }
                                               };
             client.DownloadStringAsync(new Uri(rssUrl));
